@@ -26,15 +26,13 @@ public static class Scenes
     {
         Host.Clear();
         AudioClip theme = Clip("theme", 60), wind = Clip("wind", 30), pickup = Clip("pickup", 1);
-        RoomAudioData defaultAudio = Audio("Default", theme, wind, false);
-        RoomAudioData galleryAudio = Audio("Gallery", theme, Clip("drips", 30), false, Clip("creak", 4), Clip("whisper", 5));
-        RoomAudioData chapelAudio = Audio("Chapel", Clip("hymn", 60), null, true);
-        RoomAudioData cryptAudio = Audio("Crypt", Clip("dread", 60), wind, false, Clip("moan", 4));
+        RoomAudioData defaultAudio = Audio(theme, wind, false);
+        RoomAudioData galleryAudio = Audio(theme, Clip("drips", 30), false, Clip("creak", 12), Clip("whisper", 15));
+        RoomAudioData chapelAudio = Audio(Clip("hymn", 60), null, true);
+        RoomAudioData cryptAudio = Audio(Clip("dread", 60), wind, false, Clip("moan", 4));
         var page = ScriptableObject.CreateInstance<PageItem>();
-        Set(page, "_name", page.name = "Page");
         Set(page, "_text", PageText);
         var torch = ScriptableObject.CreateInstance<TorchItem>();
-        Set(torch, "_name", torch.name = "Torch");
 
         GameObject managers = Make("GameManager");
         GameObject camera = Make("Main Camera");
@@ -138,10 +136,9 @@ public static class Scenes
 
     private static AudioClip Clip(string name, float seconds) => AudioClip.Create(name, (int)(seconds * 44100), 1, 44100, false);
 
-    private static RoomAudioData Audio(string name, AudioClip music, AudioClip ambient, bool saveRoom, params AudioClip[] additions)
+    private static RoomAudioData Audio(AudioClip music, AudioClip ambient, bool saveRoom, params AudioClip[] additions)
     {
         var audio = ScriptableObject.CreateInstance<RoomAudioData>();
-        audio.name = name;
         audio.Music = music;
         audio.Ambient = ambient;
         audio.IsSaveRoom = saveRoom;
@@ -154,7 +151,6 @@ public static class Scenes
     private static LevelData Level(int number, params RoomData[] rooms)
     {
         var level = ScriptableObject.CreateInstance<LevelData>();
-        level.name = "Level " + number;
         level.Level = number;
         level.Rooms = rooms.ToList();
         return level;
@@ -163,10 +159,8 @@ public static class Scenes
     private static RoomData Data(Direction next, RoomAudioData audio, GameObject prefab)
     {
         var data = ScriptableObject.CreateInstance<RoomData>();
-        data.name = prefab.name;
         data.NextRoomDirection = next;
         data.RoomPrefab = prefab;
-        data.PlayerLightRadius = 3;
         data.RoomAudio = audio;
         return data;
     }

@@ -21,14 +21,8 @@ namespace UnityEngine.InputSystem
 
         public InputAction(string name = null, InputActionType type = InputActionType.Value, string binding = null)
         {
-            this.name = name;
-            this.type = type;
             _binding = binding;
         }
-
-        public string name { get; }
-
-        public InputActionType type { get; }
 
         /// <summary>
         /// Raised at the start of the frame in which the bound key goes down.
@@ -52,9 +46,7 @@ namespace UnityEngine.InputSystem
         {
             float Held(string part) => _parts.Any(p => p.Part.Equals(part, StringComparison.OrdinalIgnoreCase) &&
                 Host.Held.Contains(p.Path)) ? 1 : 0;
-            object value = Enabled.Contains(this)
-                ? new Vector2(Held("right") - Held("left"), Held("up") - Held("down")).normalized
-                : Vector2.zero;
+            object value = new Vector2(Held("right") - Held("left"), Held("up") - Held("down")).normalized;
             return (TValue)value;
         }
 
@@ -62,18 +54,12 @@ namespace UnityEngine.InputSystem
         {
             foreach (InputAction action in Enabled.ToArray().Where(a => a._binding == path))
             {
-                action.performed?.Invoke(new CallbackContext(action));
+                action.performed?.Invoke(new CallbackContext());
             }
         }
 
         public readonly struct CallbackContext
         {
-            public CallbackContext(InputAction action)
-            {
-                this.action = action;
-            }
-
-            public InputAction action { get; }
         }
 
         public readonly struct CompositeSyntax

@@ -21,12 +21,11 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> Messages = new Dictionary<(Type, string), MethodInfo>();
         private static HashSet<(Collider2D, Collider2D)> _touching = new HashSet<(Collider2D, Collider2D)>();
         private static int _frames;
-        private static int _fixedSteps;
 
         /// <summary>
-        /// Seconds between frames.
+        /// Seconds between frames, one fixed step each.
         /// </summary>
-        public static float FrameStep = 0.02f;
+        public const float FrameStep = 0.02f;
 
         /// <summary>
         /// Names of the clips that started playing, for the host's screen to read and clear.
@@ -34,15 +33,14 @@ namespace UnityEngine
         public static readonly List<string> SoundsStarted = new List<string>();
 
         /// <summary>
-        /// Runs frames for the given time: keys, fixed steps with physics, Start, Update, coroutines,
-        /// tweens, destroys.
+        /// Runs frames for the given time: keys, Start, a fixed step with physics, Start, Update,
+        /// coroutines, tweens, destroys.
         /// </summary>
         public static void Run(float seconds)
         {
             for (int frame = (int)Math.Round(seconds / FrameStep); frame > 0; frame--)
             {
                 Time.time = ++_frames * FrameStep;
-                Time.deltaTime = FrameStep;
                 foreach (string path in Pressed)
                 {
                     InputAction.Raise(path);
@@ -50,12 +48,8 @@ namespace UnityEngine
 
                 Pressed.Clear();
                 StartAll();
-                while ((_fixedSteps + 1) * Time.fixedDeltaTime <= Time.time + 1e-4f)
-                {
-                    _fixedSteps++;
-                    Each("FixedUpdate");
-                    StepPhysics();
-                }
+                Each("FixedUpdate");
+                StepPhysics();
 
                 StartAll();
                 Each("Update");
@@ -114,9 +108,15 @@ namespace UnityEngine
             Objects.Clear();
             Held.Clear();
             Pressed.Clear();
+            SoundsStarted.Clear();
             InputAction.Enabled.Clear();
-            Time.time = _frames = _fixedSteps = 0;
+            Time.time = _frames = 0;
         }
+
+        /// <summary>
+        /// The components of the objects active in the scene.
+        /// </summary>
+        internal static IEnumerable<Component> Active => Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components);
 
         internal static IEnumerable<GameObject> Tree(GameObject root)
         {
@@ -199,13 +199,12 @@ namespace UnityEngine
         /// </summary>
         private static void StepPhysics()
         {
-            foreach (Rigidbody2D body in Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components).OfType<Rigidbody2D>())
+            foreach (Rigidbody2D body in Active.OfType<Rigidbody2D>())
             {
                 body.transform.position += (Vector3)body.velocity * Time.fixedDeltaTime;
             }
 
-            List<Collider2D> colliders = Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components)
-                .OfType<Collider2D>().Where(c => c.enabled).ToList();
+            List<Collider2D> colliders = Active.OfType<Collider2D>().Where(c => c.enabled).ToList();
             var touching = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
             {

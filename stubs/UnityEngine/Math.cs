@@ -159,8 +159,6 @@ namespace UnityEngine
 
         public static float unscaledTime => time;
 
-        public static float deltaTime { get; internal set; }
-
         public static float fixedDeltaTime => 0.02f;
     }
 }

@@ -53,8 +53,7 @@ namespace UnityEngine
         /// </summary>
         public static T FindObjectOfType<T>() where T : Object
         {
-            return Host.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.Components).OfType<T>()
-                .FirstOrDefault();
+            return Host.Active.OfType<T>().FirstOrDefault();
         }
     }
 

@@ -239,14 +239,12 @@ namespace UnityEngine
 
         private static void Tell(Collider2D a, Collider2D b, string message)
         {
-            foreach (Component component in a.gameObject.Components.ToArray())
+            foreach (var (target, other) in new[] { (a, b), (b, a) })
             {
-                Send(component, message, b);
-            }
-
-            foreach (Component component in b.gameObject.Components.ToArray())
-            {
-                Send(component, message, a);
+                foreach (Component component in target.gameObject.Components.ToArray())
+                {
+                    Send(component, message, other);
+                }
             }
         }
 
@@ -258,23 +256,33 @@ namespace UnityEngine
             }
 
             Vector2 pa = a.transform.position, pb = b.transform.position;
-            Vector3 sa = a.transform.lossyScale, sb = b.transform.lossyScale;
-            Vector2 hb = b is BoxCollider2D box ? new Vector2(box.size.x * Math.Abs(sb.x), box.size.y * Math.Abs(sb.y)) * 0.5f : default;
             if (a is CircleCollider2D circle)
             {
-                float ra = circle.radius * Math.Max(Math.Abs(sa.x), Math.Abs(sa.y));
+                float radius = circle.radius * Scale(a);
                 if (b is CircleCollider2D other)
                 {
-                    return (pa - pb).magnitude < ra + other.radius * Math.Max(Math.Abs(sb.x), Math.Abs(sb.y));
+                    return (pa - pb).magnitude < radius + other.radius * Scale(b);
                 }
 
+                Vector2 hb = HalfSize((BoxCollider2D)b);
                 var closest = new Vector2(Math.Clamp(pa.x, pb.x - hb.x, pb.x + hb.x), Math.Clamp(pa.y, pb.y - hb.y, pb.y + hb.y));
-                return (pa - closest).magnitude < ra;
+                return (pa - closest).magnitude < radius;
             }
 
-            Vector2 size = ((BoxCollider2D)a).size;
-            return Math.Abs(pa.x - pb.x) < size.x * Math.Abs(sa.x) * 0.5f + hb.x &&
-                   Math.Abs(pa.y - pb.y) < size.y * Math.Abs(sa.y) * 0.5f + hb.y;
+            Vector2 ha = HalfSize((BoxCollider2D)a), half = HalfSize((BoxCollider2D)b);
+            return Math.Abs(pa.x - pb.x) < ha.x + half.x && Math.Abs(pa.y - pb.y) < ha.y + half.y;
+        }
+
+        private static float Scale(Collider2D collider)
+        {
+            Vector3 scale = collider.transform.lossyScale;
+            return Math.Max(Math.Abs(scale.x), Math.Abs(scale.y));
+        }
+
+        private static Vector2 HalfSize(BoxCollider2D box)
+        {
+            Vector3 scale = box.transform.lossyScale;
+            return new Vector2(box.size.x * Math.Abs(scale.x), box.size.y * Math.Abs(scale.y)) * 0.5f;
         }
 
         /// <summary>

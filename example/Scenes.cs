@@ -19,8 +19,7 @@ public static class Scenes
 
     /// <summary>
     /// Level 0: Hall (in the scene, a page) north to Gallery (a torch that opens a gate, ambient
-    /// additions) east to Chapel (a save room) north to level 1: Crypt (a ghost) east to End, which has
-    /// no door the way on.
+    /// additions) east to Chapel (a save room) north to level 1: Crypt (a ghost) east to End, north to Crypt again.
     /// </summary>
     public static void Game()
     {
@@ -62,7 +61,7 @@ public static class Scenes
                 Data(Direction.East, galleryAudio, Gallery(prefabs, torch, pickup)),
                 Data(Direction.North, chapelAudio, Room("Chapel", prefabs, Direction.North, Direction.East, Direction.South))),
             Level(1, Data(Direction.East, cryptAudio, Crypt(prefabs)),
-                Data(Direction.North, cryptAudio, Room("End", prefabs, Direction.East, Direction.South))),
+                Data(Direction.North, cryptAudio, Room("End", prefabs, Direction.North, Direction.East, Direction.South))),
         };
         Set(managers.AddComponent<GameManager>(), "_levels", levels);
         Set(managers.AddComponent<AudioManager>(), "_defaultRoomAudio", defaultAudio);

@@ -54,9 +54,8 @@ public class Collectable : Interactable
         // The event is raised before the object is destroyed, so listeners still see the
         // collectable.
         _onItemCollected?.Invoke();
-        // The clip starts but the AudioSource is destroyed on the next line, so the sound may be
-        // cut off.
-        _audioSource.Play();
+        // The clip plays on an object of its own, so destroying this one does not cut it off.
+        AudioSource.PlayClipAtPoint(_collectedSfx, transform.position);
         Destroy(gameObject);
         // Returning true makes the Player drop this interactable from its list.
         return true;

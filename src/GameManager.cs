@@ -11,7 +11,7 @@ public class GameManager : MonoBehaviour
     [SerializeField] private float _roomDestroyDelay = 1f;
     [SerializeField] private List<LevelData> _levels;
     /// <summary>
-    /// Index into _levels; ChangeRoom increments it past the last level without a bounds check.
+    /// Index into _levels; ChangeRoom keeps it at the last level once that level is finished.
     /// </summary>
     [SerializeField] private int _currentLevel = 0;
     
@@ -53,11 +53,11 @@ public class GameManager : MonoBehaviour
         if (direction == currentRoomData.NextRoomDirection)
         {
             _currentRoomQueue.Dequeue();
-            // An emptied queue means the level is finished, so the next level's rooms are loaded
-            // before Peek.
+            // An emptied queue means the level is finished, so the next level's rooms (the last
+            // level's again after the last) are loaded before Peek.
             if (_currentRoomQueue.Count == 0)
             {
-                _currentLevel++;
+                _currentLevel = Mathf.Min(_currentLevel + 1, _levels.Count - 1);
                 RefreshRooms();
             }
             _audioManager.PlayRoomAudio(_currentRoomQueue.Peek().RoomAudio);

@@ -125,10 +125,15 @@ public class Player : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs all interactable triggers.
+    /// Runs all interactable triggers while input is on.
     /// </summary>
     void OnInteract(InputAction.CallbackContext context)
     {
+        if (!inputEnabled)
+        {
+            return;
+        }
+
         _isInteracting = true;
         // Iterates backwards so removing the current entry does not skip the next one.
         for (int i = _interactables.Count - 1; i >= 0; i--)

@@ -116,6 +116,9 @@ public class JobTests
         Through(Direction.North);
         Assert.Equal(1, Scenes.Get<int>(GameManager.Instance, "_currentLevel"));
         Assert.Equal("Crypt(Clone)", ActiveRoom.name);
+        Through(Direction.East);
+        Through(Direction.North);
+        Assert.Equal("Crypt(Clone)", ActiveRoom.name);
     }
 
     [Fact]

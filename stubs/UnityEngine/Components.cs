@@ -46,6 +46,17 @@ namespace UnityEngine
         {
             _playing = false;
         }
+
+        /// <summary>
+        /// Plays the clip on a new object at the position; the object stays until the scene is cleared.
+        /// </summary>
+        public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
+        {
+            var source = new GameObject("One shot audio").AddComponent<AudioSource>();
+            source.transform.position = position;
+            source.clip = clip;
+            source.Play();
+        }
     }
 
     public sealed class Animator : Behaviour

@@ -117,6 +117,8 @@ namespace UnityEngine
     public static class Mathf
     {
         public const float Epsilon = float.Epsilon;
+
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 
     public struct Color

@@ -12,9 +12,8 @@ public class Room : MonoBehaviour
 
     public Vector2 CalcNextRoomPosition(Direction direction)
     {
-        var transform1 = transform;
-        var position = transform1.position;
-        var scale = transform1.localScale;
+        var position = transform.position;
+        var scale = transform.localScale;
 
         var nextPosition = new Vector2(position.x, position.y);
 

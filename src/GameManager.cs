@@ -98,7 +98,7 @@ public class GameManager : MonoBehaviour
     public List<Item> GetItems<T>() where T : Item
     {
         // Exact type match: items of a subclass of T are not returned.
-        return _inventory.Where((item => item.GetType() == typeof(T))).ToList();
+        return _inventory.Where(item => item.GetType() == typeof(T)).ToList();
     }
 
     /// <summary>
